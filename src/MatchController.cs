@@ -506,7 +506,7 @@ public class MatchController : MonoBehaviour
 
         }
     }
-    void ShowLeaderboards()
+    public void ShowLeaderboards()
     {
         PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
     }

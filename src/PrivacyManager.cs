@@ -16,6 +16,7 @@ public class PrivacyManager : MonoBehaviour
     public void Consent()
     {
         WriteString("CONSENT", false);
+        privacyUI.SetActive(false);
     }
 
     public void Exit()
