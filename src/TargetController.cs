@@ -16,8 +16,11 @@ public class TargetController : MonoBehaviour
     int SpawnIndex;
     int NextIndex;
 
+    MatchController MatchContrObj;
+
     void Start()
     {
+        MatchContrObj = GetComponent<MatchController>();
         UpdateSpawns();
     }
 
@@ -26,7 +29,7 @@ public class TargetController : MonoBehaviour
         if (MovingTarget && Target != null)
         {
             Vector3 Goal = Spawns[NextIndex].transform.position;
-            Target.transform.position = Vector3.MoveTowards(Target.transform.position, Goal, GetComponent<MatchController>().SliderSpeed.value * Time.deltaTime);
+            Target.transform.position = Vector3.MoveTowards(Target.transform.position, Goal, MatchContrObj.SliderSpeed.value * Time.deltaTime);
             if (Target.transform.position == Goal)
             {
                 SpawnIndex = NextIndex;

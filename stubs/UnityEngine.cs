@@ -100,7 +100,7 @@ namespace UnityEngine
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.Objects.Where(o => o.tag == tag && o.activeInHierarchy && !o.Dead).ToArray();
+            Engine.Objects.Where(o => o.tag == tag && o.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -172,8 +172,7 @@ namespace UnityEngine
     {
         public float fieldOfView = 60;
         // The first enabled camera on an active object tagged MainCamera.
-        public static Camera main => Engine.Objects
-            .Where(o => o.tag == "MainCamera" && o.activeInHierarchy && !o.Dead)
+        public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera")
             .Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
     }
 
