@@ -49,15 +49,14 @@ bool Act(string[] w)
             else return false;
             return true;
         case "touch":
-            Engine.Touches.Add(new Touch { phase = Enum.Parse<TouchPhase>(w[1], true), position = new Vector2(float.Parse(w[2]), float.Parse(w[3])) });
-            Engine.Frame(Scene.Step);
+            Scene.Touch(Enum.Parse<TouchPhase>(w[1], true), float.Parse(w[2]), float.Parse(w[3]));
             return true;
         case "key":
             Engine.KeysUp.Add(Enum.Parse<KeyCode>(w[1]));
             Engine.Frame(Scene.Step);
             return true;
         case "wait":
-            for (float t = 0; t < float.Parse(w[1]); t += Scene.Step) Engine.Frame(Scene.Step);
+            Scene.Run(float.Parse(w[1]));
             return true;
         case "show":
             Show();

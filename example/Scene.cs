@@ -128,6 +128,19 @@ public class Scene
         return root;
     }
 
+    // Runs the engine's frames for the given time.
+    public static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds; t += Step) Engine.Frame(Step);
+    }
+
+    // One frame with the finger at that point of the screen.
+    public static void Touch(TouchPhase phase, float x, float y)
+    {
+        Engine.Touches.Add(new Touch { phase = phase, position = new Vector2(x, y) });
+        Engine.Frame(Step);
+    }
+
     // The camera angles (CameraSwipeRotate's xAngle, yAngle) that aim at a point.
     public static Vector2 AimAt(Vector3 point)
     {

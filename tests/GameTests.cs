@@ -17,25 +17,16 @@ public class GameTests
     Scene scene;
     MatchController match;
 
+    static readonly FieldInfo Store = typeof(PurchaseController).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static);
+
     public GameTests() => Load();
 
     // Loads the scene over this test's data folder and runs its first frame, as a new start of the game.
     void Load()
     {
-        typeof(PurchaseController).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Store.SetValue(null, null);
         scene = Scene.Build(data);
         match = scene.Match;
-        Engine.Frame(Scene.Step);
-    }
-
-    static void Run(float seconds)
-    {
-        for (float t = 0; t < seconds; t += Scene.Step) Engine.Frame(Scene.Step);
-    }
-
-    static void Touch(TouchPhase phase, float x, float y)
-    {
-        Engine.Touches.Add(new Touch { phase = phase, position = new Vector2(x, y) });
         Engine.Frame(Scene.Step);
     }
 
@@ -50,8 +41,8 @@ public class GameTests
         float dx = (aim.x - swipe.xAngle) * Screen.width / (36 * swipe.speedx);
         float dy = (swipe.yAngle - aim.y) * Screen.height / (18 * swipe.speedy);
         int steps = (int)(Math.Max(Math.Abs(aim.x - swipe.xAngle), Math.Abs(aim.y - swipe.yAngle)) / 15) + 1;
-        Touch(TouchPhase.Began, 400, 240);
-        for (int i = 1; i <= steps; i++) Touch(TouchPhase.Moved, 400 + dx * i / steps, 240 + dy * i / steps);
+        Scene.Touch(TouchPhase.Began, 400, 240);
+        for (int i = 1; i <= steps; i++) Scene.Touch(TouchPhase.Moved, 400 + dx * i / steps, 240 + dy * i / steps);
     }
 
     void StartCustom(int kills, bool moving = false, int stage = 0, int target = 0)
@@ -68,8 +59,7 @@ public class GameTests
     // The test's own receipt, then the store's purchase callback.
     void UnlockFullVersion()
     {
-        var store = (IStoreController)typeof(PurchaseController).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        Product full = store.products.WithID("fullversion");
+        Product full = ((IStoreController)Store.GetValue(null)).products.WithID("fullversion");
         full.receipt = "test receipt";
         match.GetComponent<PurchaseController>().ProcessPurchase(new PurchaseEventArgs(full));
     }
@@ -135,10 +125,10 @@ public class GameTests
         Assert.Equal("Untagged", first.tag);
         GameObject second = LiveTarget;
         Assert.NotEqual(first.transform.position, second.transform.position);
-        Run(0.15f);
+        Scene.Run(0.15f);
         Assert.InRange(first.GetComponentInChildren<MeshRenderer>().material.color.a, 0.1f, 0.9f);
         Assert.Equal(Color.red.g, first.GetComponentInChildren<MeshRenderer>().material.color.g);
-        Run(0.2f);
+        Scene.Run(0.2f);
         Assert.True(first == null);
         Assert.Equal("1", match.KillsText.text);
 
@@ -178,13 +168,13 @@ public class GameTests
         match.CustomPressed();
         match.SliderTime.value = 12;
         match.StartMatch();
-        Run(0.5f);
+        Scene.Run(0.5f);
         Assert.Equal("11", match.TimeText.text);
         Assert.NotEqual(Color.red, match.TimeText.color);
-        Run(2);
+        Scene.Run(2);
         Assert.Equal(Color.red, match.TimeText.color);
         Assert.Contains(".", match.TimeText.text);
-        Run(9.6f);
+        Scene.Run(9.6f);
         Assert.Equal("You Lost", match.EndGameMainText.text);
         Assert.Equal("12.00", match.EndGameTimeText.text);
         Assert.Equal("0", match.EndGameKillsText.text);
@@ -228,24 +218,24 @@ public class GameTests
     {
         StartCustom(5);
         Transform cam = Camera.main.transform;
-        Touch(TouchPhase.Began, 400, 240);
+        Scene.Touch(TouchPhase.Began, 400, 240);
         // 40 pixels of 800 at speed 7.5 turn 40 * 270 / 800 degrees.
-        Touch(TouchPhase.Moved, 440, 240);
+        Scene.Touch(TouchPhase.Moved, 440, 240);
         Assert.Equal(13.5f, scene.Swipe.xAngle, 3);
         Assert.Equal(13.5f, cam.eulerAngles.y, 2);
-        Touch(TouchPhase.Moved, 640, 240);
+        Scene.Touch(TouchPhase.Moved, 640, 240);
         Assert.Equal(13.5f, scene.Swipe.xAngle, 3);
-        for (int y = 180; y >= -180; y -= 60) Touch(TouchPhase.Moved, 640, y);
+        for (int y = 180; y >= -180; y -= 60) Scene.Touch(TouchPhase.Moved, 640, y);
         Assert.Equal(90f, scene.Swipe.yAngle);
-        for (int y = -120; y <= 900; y += 60) Touch(TouchPhase.Moved, 640, y);
+        for (int y = -120; y <= 900; y += 60) Scene.Touch(TouchPhase.Moved, 640, y);
         Assert.Equal(-90f, scene.Swipe.yAngle);
 
-        for (int y = 840; y >= 600; y -= 60) Touch(TouchPhase.Moved, 640, y);
+        for (int y = 840; y >= 600; y -= 60) Scene.Touch(TouchPhase.Moved, 640, y);
         float pitch = scene.Swipe.yAngle;
         scene.Targets.Fire();
         Engine.Frame(Scene.Step);
         Assert.InRange(pitch - Scene.AimAt(cam.position + cam.forward).y, 1f, 2f);
-        Run(0.3f);
+        Scene.Run(0.3f);
         Assert.Equal(pitch, scene.Swipe.yAngle);
         Assert.InRange(pitch - Scene.AimAt(cam.position + cam.forward).y, -0.01f, 0.5f);
     }
@@ -292,7 +282,7 @@ public class GameTests
         match.Customize();
         scene.Customize.ScopeDown();
         scene.Customize.FireDown();
-        Touch(TouchPhase.Moved, 600, 300);
+        Scene.Touch(TouchPhase.Moved, 600, 300);
         scene.Customize.ScopeUp();
         scene.Customize.FireUp();
         Assert.Equal(new Vector2(-150, 250), match.CustomizeScopeButton.anchoredPosition);
@@ -318,7 +308,7 @@ public class GameTests
         Assert.Equal(new[] { "Room" }, match.Maps.Where(m => m.activeSelf).Select(m => m.name));
         Vector3 start = LiveTarget.transform.position;
         Assert.Equal(24f, start.z);
-        Run(1);
+        Scene.Run(1);
         Assert.Equal(2f, (LiveTarget.transform.position - start).magnitude, 1);
     }
 
@@ -329,7 +319,7 @@ public class GameTests
         StartCustom(5, moving: true, target: 1);
         GameObject human = LiveTarget;
         HumanoidTargetScript health = human.GetComponent<HumanoidTargetScript>();
-        Run(0.2f);
+        Scene.Run(0.2f);
         Assert.True(human.GetComponentInChildren<Animator>().GetBool("Running"));
         AimAt(human.transform.position);
         AimAt(human.transform.position);
