@@ -221,8 +221,8 @@ public class MatchController : MonoBehaviour
             AdRandom = false;
         }
 
-        KillsToDo = int.Parse(KillsInput.text);
-        TimeToDo = float.Parse(TimeInput.text);
+        int.TryParse(KillsInput.text, out KillsToDo);
+        float.TryParse(TimeInput.text, out TimeToDo);
 
         Timed = TimedToggle.isOn;
         Moving = MovingToggle.isOn;
@@ -275,11 +275,11 @@ public class MatchController : MonoBehaviour
 
                 TimeText.color = new Color(0.196F, 0.196F, 0.196F);
                 ColorChanged = false;
+                Camera.main.gameObject.GetComponent<CameraSwipeRotate>().enabled = true;
+                Camera.main.transform.rotation = Quaternion.Euler(Camera.main.gameObject.GetComponent<CameraSwipeRotate>().yAngle, Camera.main.gameObject.GetComponent<CameraSwipeRotate>().xAngle, 0);
             }
             
         }
-        Camera.main.gameObject.GetComponent<CameraSwipeRotate>().enabled = true;
-        Camera.main.transform.rotation = Quaternion.Euler(Camera.main.gameObject.GetComponent<CameraSwipeRotate>().yAngle, Camera.main.gameObject.GetComponent<CameraSwipeRotate>().xAngle, 0);
     }
 
     public void EndMatch()

@@ -112,6 +112,12 @@ public class GameTests
         Assert.Equal(0, match.MatchState);
         Assert.False(match.GameUI.activeSelf);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Target"));
+
+        match.CustomPressed();
+        match.KillsInput.text = "";
+        match.StartMatch();
+        Assert.Equal(0, match.MatchState);
+        Assert.False(scene.Swipe.enabled);
     }
 
     [Fact]
