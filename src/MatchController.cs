@@ -83,7 +83,7 @@ public class MatchController : MonoBehaviour
     //interstitial ads
     float LastInterstitialTime;
     public float InterstitialTime;
-    bool AdRandom;
+    bool InterstitialRequested;
 
     //time to display
     public GameObject TimeTextObject;
@@ -214,11 +214,11 @@ public class MatchController : MonoBehaviour
 
             RequestInterstitial();
 
-            AdRandom = true;
+            InterstitialRequested = true;
         }
         else
         {
-            AdRandom = false;
+            InterstitialRequested = false;
         }
 
         int.TryParse(KillsInput.text, out KillsToDo);
@@ -378,7 +378,7 @@ public class MatchController : MonoBehaviour
             InGameInfoToggle();
         }
 
-        if (AdRandom && !IsFullVersion)
+        if (InterstitialRequested && !IsFullVersion)
         {
             ShowInterstitial();
         }
@@ -417,7 +417,7 @@ public class MatchController : MonoBehaviour
     public void CloseEndGame()
     {
         cameraAudio.volume = 1;
-        if (AdRandom && !IsFullVersion)
+        if (InterstitialRequested && !IsFullVersion)
         {
             DeleteInterstitial();
         }
@@ -545,36 +545,36 @@ public class MatchController : MonoBehaviour
 
     public void EnableCurrentMap()
     {
-        string tmpString;
+        string MapName;
         switch(StageDropdown.value)
         {
             case 0:
-                tmpString = "BuildingsStage";
+                MapName = "BuildingsStage";
                 break;
             case 1:
-                tmpString = "ShootingRangeStage";
+                MapName = "ShootingRangeStage";
                 break;
             case 2:
-                tmpString = "Room";
+                MapName = "Room";
                 break;
             case 3:
-                tmpString = "LongRange";
+                MapName = "LongRange";
                 break;
             default:
-                tmpString = "BuildingsStage";
+                MapName = "BuildingsStage";
                 break;
         }
 
-        foreach (GameObject key in Maps)
+        foreach (GameObject Map in Maps)
         {
-            Debug.Log(key.name);
-            if (key.name != tmpString)
+            Debug.Log(Map.name);
+            if (Map.name != MapName)
             {
-                key.SetActive(false);
+                Map.SetActive(false);
             }
             else
             {
-                key.SetActive(true);
+                Map.SetActive(true);
             }
         }
 
