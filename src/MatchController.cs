@@ -359,11 +359,11 @@ public class MatchController : MonoBehaviour
         SettingsFile.WriteString(HorizontalS.value + "", true);
         SettingsFile.WriteString(Magnification.value + "", true);
 
-        SettingsFile.WriteString(lines[3] + "", true);
-        SettingsFile.WriteString(lines[4] + "", true);
-        SettingsFile.WriteString(lines[5] + "", true);
-        SettingsFile.WriteString(lines[6] + "", true);
-        SettingsFile.WriteString(lines[7] + "", true);
+        SettingsFile.WriteString(lines[3], true);
+        SettingsFile.WriteString(lines[4], true);
+        SettingsFile.WriteString(lines[5], true);
+        SettingsFile.WriteString(lines[6], true);
+        SettingsFile.WriteString(lines[7], true);
 
         SettingsUI.SetActive(false);
         MenuUI.SetActive(true);
@@ -397,11 +397,7 @@ public class MatchController : MonoBehaviour
         EndGameKillsText.text = "" + (Kills);
         if (RankedMatch)
         {
-            float T = EndTime - StartTime;
-            T = T * 100;
-            long A = (int)T;
-
-            Social.ReportScore(A, "YOUR_LEADERBOARD_ID", (bool success) => {
+            Social.ReportScore((int)((EndTime - StartTime) * 100), "YOUR_LEADERBOARD_ID", (bool success) => {
             });
         }
         if (Won)
@@ -594,7 +590,7 @@ public class MatchController : MonoBehaviour
 
         try
         {
-            int A = int.Parse(lines[6]);
+            int.Parse(lines[6]);
         }
         catch(System.Exception)
         {
@@ -606,7 +602,7 @@ public class MatchController : MonoBehaviour
 
         try
         {
-            int A = int.Parse(lines[7]);
+            int.Parse(lines[7]);
         }
         catch (System.Exception)
         {
