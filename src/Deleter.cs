@@ -20,8 +20,8 @@ public class Deleter : MonoBehaviour {
 	void Update () {
 	    if (Deleting)
         {
-            float distCovered = (Time.time - startTime);
-            float progTime = distCovered / journeyLength;
+            float elapsed = (Time.time - startTime);
+            float progTime = elapsed / journeyLength;
             // Alpha drops from 1 to 0 over journeyLength seconds. With 0.3, alpha is 0.5 after
             // 0.15 s.
             rend.material.color = new Color(1f, 0.0f, 0.0f, 1.0f - progTime);

@@ -47,11 +47,11 @@ public class HumanoidTargetScript : MonoBehaviour
 
         if(Deleting){
 
-            float distCovered = (Time.time - startTime);
+            float elapsed = (Time.time - startTime);
 
-            float Lerp = distCovered / journeyLength;
+            float progTime = elapsed / journeyLength;
 
-            if(Lerp>=1){
+            if(progTime>=1){
                 Destroy(this.gameObject);
             }
         }
